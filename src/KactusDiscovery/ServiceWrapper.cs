@@ -1,0 +1,26 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the client channel of a WCF contract on the application server. valueA is the
+    /// server's host name and valueB its port; the address is net.tcp://valueA:valueB/ followed by
+    /// the contract's name. NetTcpBinding carries the session the contract requires, with security
+    /// off. Each instance creates a new channel, and so a new server session.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(String valueA, String valueB)
+        {
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+            Channel = factory.CreateChannel();
+        }
+
+        /// <summary>
+        /// Channel created for the contract T at the address given to the constructor.
+        /// </summary>
+        public T Channel { get; private set; }
+    }
+}
