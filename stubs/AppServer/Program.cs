@@ -31,8 +31,10 @@ namespace AppServer
     /// <summary>
     /// One instance per session: a new channel must log in again. Provider calls answer the text
     /// of their input, calls with data hand it back, and counts come from the input or the session.
+    /// Under Mono a FaultException keeps its text on the way to the client only with
+    /// IncludeExceptionDetailInFaults.
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class Servicio : IKNmItranWCF
     {
         private String usuario;
@@ -91,7 +93,7 @@ namespace AppServer
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            return Proveedor("AS_DataRequest", ProviderName, Data);
+            return Proveedor("AS_DataRequest", ProviderName, (Object)Data);
         }
 
         public object AS_GetProviderNames()
