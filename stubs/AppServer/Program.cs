@@ -47,12 +47,13 @@ namespace AppServer
         /// </summary>
         private String Registrar(String nombre, params Object[] entrada)
         {
-            Console.WriteLine(nombre + " " + Texto(entrada));
+            var texto = Texto(entrada);
+            Console.WriteLine(nombre + " " + texto);
             if (usuario == null)
             {
                 throw new FaultException("Debe iniciar sesión con ProgramLogin antes de llamar a " + nombre);
             }
-            return Texto(entrada);
+            return texto;
         }
 
         /// <summary>
