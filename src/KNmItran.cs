@@ -328,18 +328,18 @@ namespace KNmItranBD
                     }
                     catch (CommunicationException ex)
                     {
-                    // Connection errors and timeouts do not throw here. They return 0 with the
-                    // error text. InicializaServer treats only 1 as a failed login, so a 0 from
-                    // here lets the retry continue.
+                    // Connection errors and timeouts do not throw here. They return 1 with the
+                    // error text, as a refused login does, so InicializaServer reports them
+                    // instead of retrying on a session that never logged in.
                     p_data_out = 0;
                     p_txtError = ex.Message;
-                    return 0;
+                    return 1;
                 }
                 catch (TimeoutException ex)
                 {
                     p_data_out = 0;
                     p_txtError = ex.Message;
-                    return 0;
+                    return 1;
                 }
                 catch (Exception ex)
                     {
