@@ -657,8 +657,14 @@ namespace KNmItranBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one.
+            // Replaces the channel, then aborts the previous one, dropped or not, to release its
+            // session and its factory.
+            var anterior = com;
             com = new ServiceWrapper<KNmItranBD.ServiceReference.IKNmItranWCF>(valueA,valueB).Channel;
+            if (anterior != null)
+            {
+                ((IClientChannel)anterior).Abort();
+            }
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
