@@ -29,7 +29,7 @@ namespace KNmItranBD
         /// Appended to the exception type name when a timeout or dropped connection is reported
         /// instead of retried.
         /// </summary>
-        private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private String InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// Login input kept from the last ProgramLogin call, so InicializaServer can repeat the
         /// login on a new channel.
@@ -194,7 +194,7 @@ namespace KNmItranBD
                     {
                         // A timeout is not retried. The caller gets the type name followed by the
                         // inactivity text.
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -220,7 +220,7 @@ namespace KNmItranBD
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -247,7 +247,7 @@ namespace KNmItranBD
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -273,7 +273,7 @@ namespace KNmItranBD
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -299,7 +299,7 @@ namespace KNmItranBD
                 }
                 catch (TimeoutException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + Message);
+                    throw new COMException(ex.GetType().FullName + InactivityMessage);
                 }
                 catch (Exception ex)
                 {
@@ -377,11 +377,11 @@ namespace KNmItranBD
                     {
                         // Not retried. Both connection errors and timeouts report the type name
                         // with the inactivity text.
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + Message);
+                        throw new COMException(ex.GetType().FullName + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -403,11 +403,11 @@ namespace KNmItranBD
                 {
                     // The server date is never retried; the two spaces separate the type name from
                     // the text.
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (TimeoutException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (Exception ex)
                 {
@@ -427,11 +427,11 @@ namespace KNmItranBD
                 }
                 catch (CommunicationException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (TimeoutException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (Exception ex)
                 {
@@ -456,11 +456,11 @@ namespace KNmItranBD
                     }
                     catch (CommunicationException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + "  " + Message);
+                        throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + "  " + Message);
+                        throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -484,11 +484,11 @@ namespace KNmItranBD
                     }
                     catch (CommunicationException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + "  " + Message);
+                        throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                     }
                     catch (TimeoutException ex)
                     {
-                        throw new COMException(ex.GetType().FullName + "  " + Message);
+                        throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                     }
                     catch (Exception ex)
                     {
@@ -510,11 +510,11 @@ namespace KNmItranBD
                 }
                 catch (CommunicationException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (TimeoutException ex)
                 {
-                    throw new COMException(ex.GetType().FullName + "  " + Message);
+                    throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
                 }
                 catch (Exception ex)
                 {
