@@ -12,8 +12,8 @@ namespace KNmItranBD
     public interface IKNmItran
     {
         /// <summary>
-        /// Must be called before any other member; it creates the channel and stores the values
-        /// used for reconnects.
+        /// Must be called before any other member; it creates the channel to the server at host
+        /// valueA, port valueB, and stores the values used for reconnects.
         /// </summary>
         void Set_Appserver(String valueA, String valueB);
         Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);

@@ -41,8 +41,8 @@ namespace KNmItranBD
         /// Connection values kept from Set_Appserver so InicializaServer can rebuild the channel
         /// with the same settings.
         /// </summary>
-        private String g_valueA;
-        private String g_valueB;
+        private String g_host;
+        private String g_port;
         /// <summary>
         /// FaultException derives from CommunicationException, so its catch must stay first.
         /// Otherwise a fault sent by the server would be treated as a dropped connection and the
@@ -646,7 +646,7 @@ namespace KNmItranBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -655,8 +655,8 @@ namespace KNmItranBD
         
         public void Set_Appserver(String valueA, String valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             // Replaces the channel, then aborts the previous one, dropped or not, to release its
             // session and its factory.
             var anterior = com;
