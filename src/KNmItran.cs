@@ -649,7 +649,7 @@ namespace KNmItranBD
             Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
-                throw new System.Runtime.InteropServices.COMException(g_Txterror);
+                throw new COMException(g_Txterror);
             }
         }
         
@@ -660,7 +660,7 @@ namespace KNmItranBD
             // Replaces the channel, then aborts the previous one, dropped or not, to release its
             // session and its factory.
             var anterior = com;
-            com = new ServiceWrapper<KNmItranBD.ServiceReference.IKNmItranWCF>(valueA,valueB).Channel;
+            com = new ServiceWrapper<IKNmItranWCF>(valueA,valueB).Channel;
             if (anterior != null)
             {
                 ((IClientChannel)anterior).Abort();
