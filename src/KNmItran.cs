@@ -475,8 +475,7 @@ namespace KNmItranBD
                         // Not retried on a dropped connection, so the server never runs this twice
                         // for the same request.
                         object[] _pDataIN = (object[])pDataIN;
-                    int RetVal = com.GenerarRMT(_pDataIN);
-                    return RetVal;
+                    return com.GenerarRMT(_pDataIN);
                     }
                     catch (FaultException ex)
                     {
